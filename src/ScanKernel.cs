@@ -53,7 +53,7 @@ namespace ScanKernel
     public class I7K
     {
         [DllImport("ScanKernel.dll", EntryPoint = "GetNameOf7KModule")]
-        public static extern byte GetNameOf7KModule(byte iCOM, byte iSlave, sbyte cName);
+        public static extern byte GetNameOf7KModule(byte iCOM, byte iSlave, sbyte[] cName);
         [DllImport("ScanKernel.dll", EntryPoint = "GetAtriOf7KModule")]
         public static extern byte GetAtriOf7KModule(byte iCOM, byte iSlave, byte[] iAtri);
         [DllImport("ScanKernel.dll", EntryPoint = "Get7KDIO")]
