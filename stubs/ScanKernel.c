@@ -84,7 +84,7 @@ CALLS(GetNameOf7KModule, GetNameOf8KModule, 0, strcpy(cName, m->name), char *cNa
 CALLS(GetAtriOf7KModule, GetAtriOf8KModule, 0, memcpy(iAtri, m->atri, 8), byte *iAtri)
 CALLS(Get7KDIO, GetDIO, iChannel, *iRecv = m->dio[iChannel], byte iChannel, byte *iRecv, byte iAttribute)
 CALLS(Get7KAIO, GetAIO, iChannel, *fRecv = m->aio[iChannel], byte iChannel, float *fRecv, byte iAttribute)
-CALLS(Get7KMultiDIO, GetMultiDIO, 0, memcpy(iRecv, m->dio, 32), byte *iRecv, byte iAttribute)
+CALLS(Get7KMultiDIO, GetMultiDIO, 0, memcpy(iRecv, m->dio, sizeof m->dio), byte *iRecv, byte iAttribute)
 CALLS(Get7KMultiAIO, GetMultiAIO, 0, memcpy(fRecv, m->aio, sizeof m->aio), float *fRecv, byte iAttribute)
 CALLS(Set7KDO, SetDO, iChannel, SetDigital(m, iChannel, iSend), byte iChannel, byte iSend)
 CALLS(Set7KAO, SetAO, iChannel, m->aio[iChannel] = iSend, byte iChannel, float iSend)
