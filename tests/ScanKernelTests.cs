@@ -59,7 +59,7 @@ namespace ScanKernel.Tests
             SetMultiDO(1, iBits);
             SetDO(1, 4, 0);
             SetDO(1, 4, 1);
-            SetDO(1, 9, 1);
+            SetDO(1, 4, 1);
             SetDO(1, 9, 1);
             GetMultiDIO(1, iBits, 0);
             GetDIO(1, 4, out byte iBit, 0);
