@@ -113,7 +113,7 @@ byte GetAtriOf87KModule(byte iSlot, byte *iAtri)
         RUNNING(*iStatus = table[iAddress]); \
     }
 
-TABLES(MBSetToCoil, MBGetFromCoil, mbCoil, byte, byte iAddress, , byte iAttr)
+TABLES(MBSetToCoil, MBGetFromCoil, mbCoil, byte, ushort iAddress, , byte iAttr)
 TABLES(MBSetToReg, MBGetFromReg, mbReg, short, ushort iAddress, , byte iAttr)
 TABLES(UserSetCoil, UserGetCoil, userCoil, byte, ushort iAddress)
 TABLES(UserSetReg, UserGetReg, userReg, short, ushort iAddress)

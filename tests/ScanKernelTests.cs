@@ -106,9 +106,9 @@ namespace ScanKernel.Tests
         public void ModbusTablesKeepCoilsAndRegisters()
         {
             Start("");
-            MBSetToCoil(200, 1, 0);
+            MBSetToCoil(300, 1, 0);
             MBSetToReg(65535, -1234, 0);
-            MBGetFromCoil(200, out byte iCoil, 0);
+            MBGetFromCoil(300, out byte iCoil, 0);
             MBGetFromReg(65535, out short iReg, 0);
             Assert.Equal((1, -1234), (iCoil, iReg));
         }
