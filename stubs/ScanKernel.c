@@ -103,8 +103,8 @@ byte GetAtriOf87KModule(byte iSlot, byte *iAtri)
 }
 
 /* The Modbus tables, and the user share ones apart from them. */
-#define TABLES(Set, Get, table, type, address, ...) \
-    byte Set(address, type iStatus __VA_ARGS__) \
+#define TABLES(Set, Get, table, type, ...) \
+    byte Set(ushort iAddress, type iStatus __VA_ARGS__) \
     { \
         RUNNING(table[iAddress] = iStatus); \
     } \
@@ -113,7 +113,7 @@ byte GetAtriOf87KModule(byte iSlot, byte *iAtri)
         RUNNING(*iStatus = table[iAddress]); \
     }
 
-TABLES(MBSetToCoil, MBGetFromCoil, mbCoil, byte, ushort iAddress, , byte iAttr)
-TABLES(MBSetToReg, MBGetFromReg, mbReg, short, ushort iAddress, , byte iAttr)
-TABLES(UserSetCoil, UserGetCoil, userCoil, byte, ushort iAddress)
-TABLES(UserSetReg, UserGetReg, userReg, short, ushort iAddress)
+TABLES(MBSetToCoil, MBGetFromCoil, mbCoil, byte, , byte iAttr)
+TABLES(MBSetToReg, MBGetFromReg, mbReg, short, , byte iAttr)
+TABLES(UserSetCoil, UserGetCoil, userCoil, byte)
+TABLES(UserSetReg, UserGetReg, userReg, short)
