@@ -40,7 +40,7 @@ namespace ScanKernel
         [DllImport("ScanKernel.dll", EntryPoint = "SetDO")]
         public static extern byte SetDO(byte iSlot, byte iChannel, byte iSend);
         [DllImport("ScanKernel.dll", EntryPoint = "SetAO")]
-        public static extern byte SetAO(byte iSlot, byte iChannel, float iSend);
+        public static extern byte SetAO(byte iSlot, byte iChannel, float fSend);
         [DllImport("ScanKernel.dll", EntryPoint = "SetMultiDO")]
         public static extern byte SetMultiDO(byte iSlot, byte[] iSend);
         [DllImport("ScanKernel.dll", EntryPoint = "SetMultiAO")]
@@ -67,11 +67,11 @@ namespace ScanKernel
         [DllImport("ScanKernel.dll", EntryPoint = "Set7KDO")]
         public static extern byte Set7KDO(byte iCOM, byte iSlave, byte iChannel, byte iSend);
         [DllImport("ScanKernel.dll", EntryPoint = "Set7KAO")]
-        public static extern byte Set7KAO(byte iCOM, byte iSlave, byte iChannel, float iSend);
+        public static extern byte Set7KAO(byte iCOM, byte iSlave, byte iChannel, float fSend);
         [DllImport("ScanKernel.dll", EntryPoint = "Set7KMultiDO")]
         public static extern byte Set7KMultiDO(byte iCOM, byte iSlave, byte[] iSend);
         [DllImport("ScanKernel.dll", EntryPoint = "Set7KMultiAO")]
-        public static extern byte Set7KMultiAO(byte iCOM, byte iSlave, float[] iSend);
+        public static extern byte Set7KMultiAO(byte iCOM, byte iSlave, float[] fSend);
         [DllImport("ScanKernel.dll", EntryPoint = "Get7KCountVal")]
         public static extern byte Get7KCountVal(byte iCOM, byte iSlave, byte iChannel, out short iRecv);
 

@@ -87,9 +87,9 @@ CALLS(Get7KAIO, GetAIO, iChannel, *fRecv = m->aio[iChannel], byte iChannel, floa
 CALLS(Get7KMultiDIO, GetMultiDIO, 0, memcpy(iRecv, m->dio, sizeof m->dio), byte *iRecv, byte iAttribute)
 CALLS(Get7KMultiAIO, GetMultiAIO, 0, memcpy(fRecv, m->aio, sizeof m->aio), float *fRecv, byte iAttribute)
 CALLS(Set7KDO, SetDO, iChannel, SetDigital(m, iChannel, iSend), byte iChannel, byte iSend)
-CALLS(Set7KAO, SetAO, iChannel, m->aio[iChannel] = iSend, byte iChannel, float iSend)
+CALLS(Set7KAO, SetAO, iChannel, m->aio[iChannel] = fSend, byte iChannel, float fSend)
 CALLS(Set7KMultiDO, SetMultiDO, 0, for (int i = 0; i < 32; i++) SetDigital(m, i, iSend[i]), byte *iSend)
-CALLS(Set7KMultiAO, SetMultiAO, 0, memcpy(m->aio, iSend, sizeof m->aio), float *iSend)
+CALLS(Set7KMultiAO, SetMultiAO, 0, memcpy(m->aio, fSend, sizeof m->aio), float *fSend)
 CALLS(Get7KCountVal, Get87KCountVal, iChannel, *iRecv = m->count[iChannel], byte iChannel, short *iRecv)
 
 byte GetNameOf87KModule(byte iSlot, char *cName)
